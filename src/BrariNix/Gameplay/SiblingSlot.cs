@@ -1,0 +1,22 @@
+using UnityEngine;
+using BrariNix.Gameplay.Draggables;
+
+namespace BrariNix.Gameplay
+{
+    public class SiblingSlot : BasicSlot
+    {
+        MotherSlot motherSlot;
+
+        protected override void Start()
+        {
+            base.Start();
+            gameObject.layer = 12;
+        }
+
+        public void init(MotherSlot motherSlot)
+        {
+            this.motherSlot = motherSlot;
+        }
+    }
+
+}
