@@ -1,6 +1,5 @@
 using System.Collections;
 using BrivaRex.Analytics;
-using BrivaRex.Common;
 using BrivaRex.RemoteServices;
 using BrivaRex.UI;
 using UnityEngine;

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 	namespace BrariNix.UI{
-	public class Credits : MonoBehaviour
+	public class Credits : MonoBehaviour, IDragHandler
 	{
         public GameObject CreditsSectionPrefab;
         private bool isDragging;

@@ -1,0 +1,10 @@
+namespace BrariNix.Gameplay
+{
+    /// <summary>
+    /// The game's sorting layer names
+    /// </summary>
+    public enum SortingLayer
+    {
+        GameObjects
+    }
+}

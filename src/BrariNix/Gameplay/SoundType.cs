@@ -1,0 +1,8 @@
+namespace BrariNix.Gameplay
+{
+    public enum SoundType
+    {
+        PLUCK,
+        INSERTION
+    }
+}

@@ -1,0 +1,10 @@
+{
+	"name": "MoreApps",
+	"version": 1,
+	"files": [{"name": "app1.png"}],
+	"contentWidth": 4,
+	"contentHeight": 12,
+	"moreAppsButtons": [
+		{"name": "App1", "androidPlayStoreURL": "https://play.google.com/store/apps/details?id=com.example.app1", "iosAppStoreURL": "https://apps.apple.com/app/id100000001", "position": [0, -150, 0], "rotation": [0, 0, 0, 1], "scale": [100, 100, 1], "sprite": "app1.png"}
+	]
+}
