@@ -73,22 +73,23 @@ public static class Program
         eventSystem.layer = Constants.LAYER_10_EVENT_SYSTEM;
         eventSystem.AddComponent<MouseEventsDispatcher>();
 
-        // A world-space canvas at 100 units a world unit; the credits scroll off screen to the right.
+        // A world-space canvas; the credits are laid out in pixels, far to the right of the camera.
         GameObject canvas = New("Canvas", null, 0, 0, 0);
-        canvas.AddComponent<RectTransform>().localScale = Vector3.one * 0.01f;
+        canvas.AddComponent<RectTransform>();
         GameObject section = Host.Prefab(new GameObject("Section"));
         section.AddComponent<RectTransform>();
         New("Title", section.transform, 0, 0, 0).AddComponent<Text>();
         New("Content", section.transform, 0, -100, 0).AddComponent<Text>();
-        GameObject creditsObject = New("Credits", canvas.transform, 1200, 400, 0);
-        creditsObject.AddComponent<RectTransform>();
-        BoxCollider2D creditsArea = creditsObject.AddComponent<BoxCollider2D>();
+        GameObject credits = New("Credits", canvas.transform, 2000, 0, 0);
+        credits.AddComponent<RectTransform>();
+        BoxCollider2D creditsArea = credits.AddComponent<BoxCollider2D>();
         creditsArea.size = new Vector2(800, 3000);
         creditsArea.offset = new Vector2(0, -1500);
-        Credits credits = creditsObject.AddComponent<Credits>();
-        credits.CreditsSectionPrefab = section;
-        credits.speed = 0.01f;
-        New("MoreApps", canvas.transform, 0, 500, 0).AddComponent<RectTransform>().gameObject.AddComponent<MoreApps>();
+        credits.AddComponent<Credits>().CreditsSectionPrefab = section;
+        // The more-apps panel is laid out at 100 units a world unit, hanging down from the top of the screen.
+        GameObject moreApps = New("MoreApps", canvas.transform, 0, 5, 0);
+        moreApps.AddComponent<RectTransform>().localScale = Vector3.one * 0.01f;
+        moreApps.AddComponent<MoreApps>();
 
         GameObject palette = New("CharacterPallete", null, 0, 0, 0);
         cameraAnimation.CharacterPallete = palette;
