@@ -39,18 +39,23 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void DraggingOutOfASlotReturnsToTheEarlierParentWithThePluckSound()
+    public void DraggingOutOfASlotTakesTheInnermostObjectBackToItsEarlierParentWithThePluckSound()
     {
         Play();
-        Drag(-5.6f, -4, -6, 0.3f);
+        Drag(-6, -1.5f, 5.7f, -2.7f);
         Frames(40);
-        Drag(-6, 0.3f, 0, 0);
+        Drag(-5.6f, -4, 5.7f, -1.4f);
+        Frames(40);
+        Drag(5.7f, -1.4f, 0, 0);
 
         Transform hat = Find("Hat").transform;
         Assert.Equal(Find("CharacterPallete").transform, hat.parent);
         Assert.Equal(new Vector3(0, 0, -1), hat.position);
         Assert.Null(Find("Head").GetComponent<BasicSlot>().GetDraggable());
+        Assert.Equal(Find("Seat1").transform, Find("Boy").transform.parent);
         Assert.Contains("AudioSource Head plays pluck", log.ToString());
+        Drag(0, 0, 1, 1);
+        Assert.Equal(new Vector3(1, 1, -1), hat.position);
     }
 
     [Fact]

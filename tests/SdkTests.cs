@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Net;
+using System.Net.Http;
 using System.Text;
 using BrivaRex;
 using BrivaRex.RemoteServices;
@@ -143,15 +145,16 @@ public class SdkTests : GameTest
     [Fact]
     public void AssetBundlesLoadFromCacheAndAMissingOneLoadsNothing()
     {
-        Bundle(Application.persistentDataPath + "/DownloadedAssetBundles/level1", "assets/info.txt");
-        AssetManager assets = PluginManager.Instance.GetAssetManager(Server + "/bundles/");
-        Run(assets.DownloadOrLoadAssetBundle("level1"));
-        Assert.Equal(new[] { "assets/info.txt" }, assets.GetAssetNames());
-
-        Serve(NewFolder());
+        Bundle(Serve(NewFolder()) + "/bundles/level1", "assets/info.txt");
+        Run(PluginManager.Instance.GetAssetManager(Server + "/bundles/").DownloadOrLoadAssetBundle("level1"));
         AssetManager missing = PluginManager.Instance.GetAssetManager(Server + "/bundles/");
         Run(missing.DownloadOrLoadAssetBundle("nothing"));
         Assert.Null(missing.GetAssetNames());
+
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
+        AssetManager cached = PluginManager.Instance.GetAssetManager(Server + "/bundles/");
+        Run(cached.DownloadOrLoadAssetBundle("level1"));
+        Assert.Equal(new[] { "assets/info.txt" }, cached.GetAssetNames());
     }
 
     RewardVideo Video(List<bool> finished)
@@ -164,7 +167,7 @@ public class SdkTests : GameTest
     static readonly string readableVideo = typeof(SdkTests).Assembly.Location;
 
     [Fact]
-    public void RewardedVideoEndsWithRewardAndBannerThatOpensTheStore()
+    public void RewardedVideoEndsWithRewardAndBanner()
     {
         List<bool> finished = new List<bool>();
         Video(finished).PlayVideo(readableVideo);
@@ -176,8 +179,7 @@ public class SdkTests : GameTest
         Frames(VideoPlayer.Frames);
         Assert.True(Find("CloseButton").activeSelf);
         Assert.Empty(finished);
-        Find("Banner").GetComponent<Button>().onClick.Invoke();
-        Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=com.example.rhymes", log.ToString());
+        Find("CloseButton").GetComponent<Button>().onClick.Invoke();
         Assert.Equal(new[] { true }, finished);
         Assert.Equal(CameraClearFlags.Skybox, Camera.main.clearFlags);
         Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
@@ -208,7 +210,7 @@ public class SdkTests : GameTest
     }
 
     [Fact]
-    public void RewardedVideoPausesWhileFocusIsLost()
+    public void RewardedVideoPausesWhileFocusIsLostAndItsBannerOpensTheStore()
     {
         List<bool> finished = new List<bool>();
         Video(finished).PlayVideo(readableVideo);
@@ -219,7 +221,9 @@ public class SdkTests : GameTest
         Assert.Null(Find("Banner"));
         Host.Focus(true);
         Frames(VideoPlayer.Frames);
-        Assert.True(Find("Banner"));
+        Find("Banner").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=com.example.rhymes", log.ToString());
+        Assert.Equal(new[] { true }, finished);
     }
 
     [Fact]
