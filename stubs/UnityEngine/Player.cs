@@ -96,7 +96,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; } = 1f / 60;
-        public static float time { get; internal set; }
+        internal static float time;
     }
 
     public static class Debug
