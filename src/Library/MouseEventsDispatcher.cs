@@ -124,7 +124,7 @@ namespace Library
                     }
                 }
             }
-            else if (pressedToggle && point == pressPoint && pressedToggle.GetComponent<Collider2D>().OverlapPoint(point))
+            else if (pressedToggle && point == pressPoint)
             {
                 pressedToggle.OnTap();
             }

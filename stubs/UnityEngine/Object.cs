@@ -84,7 +84,7 @@ namespace UnityEngine
                     foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         object value = f.GetValue(o);
-                        if (value is Object v && !ReferenceEquals(v, null) && map.TryGetValue(v, out Object mapped)) f.SetValue(o, mapped);
+                        if (value is Object v && map.TryGetValue(v, out Object mapped)) f.SetValue(o, mapped);
                         else if (value is Events.UnityEvent e) f.SetValue(o, e.Clone());
                     }
                 }
@@ -165,7 +165,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
-            Host.Wake(this);
+            Host.Wake(c);
             return c;
         }
 

@@ -74,15 +74,17 @@ namespace UnityEngine
         static Dictionary<string, string> prefs;
         static string loadedFrom;
 
+        static string file { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
         static Dictionary<string, string> Prefs
         {
             get
             {
-                string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-                if (loadedFrom != file)
+                string path = file;
+                if (loadedFrom != path)
                 {
-                    loadedFrom = file;
-                    prefs = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
+                    loadedFrom = path;
+                    prefs = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
                 }
                 return prefs;
             }
@@ -90,7 +92,7 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out string value) ? value : defaultValue; }
         public static void SetString(string key, string value) { Prefs[key] = value; }
-        public static void Save() { File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Prefs)); }
+        public static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(Prefs)); }
     }
 
     public static class Time
