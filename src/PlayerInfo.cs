@@ -63,11 +63,12 @@ public class PlayerInfo
 		PlayerPrefs.SetString(pref_firstLaunchTime, firstLaunchTime.ToString());
 		PlayerPrefs.SetString(pref_firstLaunchVersion, firstLaunchVersion);
 
-		// The stored last launch becomes the value saved as current by the previous run. The
-		// lastLaunchTime field still holds what was read before this overwrite. On a first run
-		// every slot defaults to now.
+		// The stored and reported last launch becomes the value saved as current by the previous
+		// run. On a first run every slot defaults to now.
 		PlayerPrefs.SetString(pref_lastLaunchTime, currentLaunchTime.ToString());
 		PlayerPrefs.SetString(pref_lastLaunchVersion, currentLaunchVersion);
+		lastLaunchTime = currentLaunchTime;
+		lastLaunchVersion = currentLaunchVersion;
 
 		// Readonly fields may be reassigned inside the constructor, so the current fields end as
 		// this launch's time and version.

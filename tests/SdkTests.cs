@@ -86,6 +86,29 @@ public class SdkTests : GameTest
     }
 
     [Fact]
+    public void PackagesKeepTheirLocalDataWhenAnUpdateFails()
+    {
+        string local = Path.Combine(Application.persistentDataPath, "RemoteServices");
+        string index = "{\"packages\": [{\"name\": \"MoreApps\", \"version\": 1}, {\"name\": \"Other\", \"version\": 1}]}";
+        Write(local + "/index.php", index);
+        Write(local + "/MoreApps/index.php", "{\"name\": \"MoreApps\", \"version\": 1, \"files\": [{\"name\": \"a.txt\"}]}");
+        Write(local + "/MoreApps/a.txt", "old");
+        Write(local + "/Other/index.php", "{\"name\": \"Other\", \"version\": 1, \"files\": []}");
+        Serve(NewFolder(),
+            "RemoteServices/index.php", "{\"packages\": [{\"name\": \"MoreApps\", \"version\": 2}, {\"name\": \"Other\", \"version\": 2}]}",
+            "RemoteServices/MoreApps/index.php", "<?php http_response_code(500); ?>Server error",
+            "RemoteServices/Other/index.php", "{\"name\": \"Other\", \"version\": 2, \"files\": [{\"name\": \"missing.txt\"}]}");
+
+        PackageManager packages = PluginManager.Instance.packageManager;
+        Until(() => PackageManager.Status == PackageManager.READY);
+
+        Assert.Equal(1, packages.GetPackage("MoreApps").version);
+        Assert.Equal("old", File.ReadAllText(local + "/MoreApps/a.txt"));
+        Assert.False(File.Exists(local + "/Other/missing.txt"));
+        Assert.Equal(index, File.ReadAllText(local + "/index.php"));
+    }
+
+    [Fact]
     public void MoreAppsPanelOpensTheTappedAppAndScrollsWithinLimits()
     {
         Serve(ServerStandIn());
@@ -145,11 +168,15 @@ public class SdkTests : GameTest
     [Fact]
     public void AssetBundlesLoadFromCacheAndAMissingOneLoadsNothing()
     {
-        Bundle(Serve(NewFolder()) + "/bundles/level1", "assets/info.txt");
+        string served = Serve(NewFolder());
+        Bundle(served + "/bundles/level1", "assets/info.txt");
         Run(PluginManager.Instance.GetAssetManager(Server + "/bundles/").DownloadOrLoadAssetBundle("level1"));
         AssetManager missing = PluginManager.Instance.GetAssetManager(Server + "/bundles/");
         Run(missing.DownloadOrLoadAssetBundle("nothing"));
         Assert.Null(missing.GetAssetNames());
+        Bundle(served + "/bundles/nothing", "assets/later.txt");
+        Run(missing.DownloadOrLoadAssetBundle("nothing"));
+        Assert.Equal(new[] { "assets/later.txt" }, missing.GetAssetNames());
 
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
         AssetManager cached = PluginManager.Instance.GetAssetManager(Server + "/bundles/");
@@ -183,6 +210,9 @@ public class SdkTests : GameTest
         Assert.Equal(new[] { true }, finished);
         Assert.Equal(CameraClearFlags.Skybox, Camera.main.clearFlags);
         Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+        Host.Key(KeyCode.Escape);
+        Host.Frame();
+        Assert.Equal(new[] { true }, finished);
     }
 
     [Fact]
@@ -207,6 +237,7 @@ public class SdkTests : GameTest
         Host.Frame();
         Assert.Equal(new[] { false }, finished);
         Assert.False(Camera.main.GetComponent<VideoPlayer>().isPlaying);
+        Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
     }
 
     [Fact]
@@ -259,7 +290,6 @@ public class SdkTests : GameTest
     public void UtilitiesLoadFromCacheElseServerElseStreamingAssets()
     {
         Serve(NewFolder(), "data/list.json", "server");
-        Directory.CreateDirectory(Application.persistentDataPath + "/data");
         Assert.Equal("server", Get("data/list.json"));
         Assert.Equal("server", File.ReadAllText(Application.persistentDataPath + "/data/list.json"));
         Utilities.SaveTextInPersistantStorage("data/list.json", "cache");

@@ -36,10 +36,10 @@ namespace BrivaRex
             }
             catch (Exception)
             {
-
+                bundleRequest = null;
             }
 
-            return bundleRequest.asset;
+            return bundleRequest != null ? bundleRequest.asset : null;
         }
 
 		IEnumerator CheckLoadingDone()
@@ -78,9 +78,9 @@ namespace BrivaRex
 				foreach (var file in info)
 				{
 					string _file = null;
-					// Only the text after the last '/' is compared, with an exact, case-sensitive
-					// Equals, so the cached file name must equal the bundle name.
-					_file = file.Substring(file.LastIndexOf('/') + 1);
+					// Only the file name is compared, with an exact, case-sensitive Equals, so the
+					// cached file name must equal the bundle name.
+					_file = Path.GetFileName(file);
 					Debug.Log("file " + _file);
 					if (_file.Equals(bundleName))
 					{
@@ -125,9 +125,9 @@ namespace BrivaRex
 						yield return null;
 					}
 
-					// When no bytes arrive, nothing is written and assetBundle keeps its earlier
-					// value.
-					if (www.bytesDownloaded > 0)
+					// When the download fails or no bytes arrive, nothing is written and assetBundle
+					// keeps its earlier value.
+					if (www.error == null && www.bytesDownloaded > 0)
 					{
 						using (var fileStream = File.Create(bundlePath))
 						{

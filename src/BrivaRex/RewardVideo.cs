@@ -73,6 +73,7 @@ namespace BrivaRex{
                 }
                 if(videoPlayer){
                     videoPlayer.Stop();
+                    Screen.orientation = prevOrientation;
                 }
                 if(closeButton){
                     closeButton.SetActive(false);
@@ -80,8 +81,8 @@ namespace BrivaRex{
                 if(loading){
                     Destroy(loading);
                 }
-                // Requiring a player means Escape before any PlayVideo only hides UI and raises
-                // nothing.
+                // Requiring a player means Escape before any PlayVideo or after the banner closed
+                // only hides UI and raises nothing.
                 if(videoFinished != null && videoPlayer){
                     videoFinished(isRewarded);
                     cam.clearFlags = prevFlags;
@@ -136,8 +137,11 @@ namespace BrivaRex{
             }
             loading = Instantiate(loadingCopy, canvas.transform);
     
-            // Each call adds a new VideoPlayer to the camera; CameraNearPlane draws the video in
-            // front of everything the camera renders.
+            // Each call replaces the earlier VideoPlayer on the camera with a new one;
+            // CameraNearPlane draws the video in front of everything the camera renders.
+            if(videoPlayer){
+                Destroy(videoPlayer);
+            }
             videoPlayer = cam.gameObject.AddComponent<VideoPlayer>();
             videoPlayer.playOnAwake = false;
             videoPlayer.renderMode = VideoRenderMode.CameraNearPlane;
@@ -288,11 +292,14 @@ namespace BrivaRex{
         }
     
         /// <summary>
-        /// Shared exit path: hides the banner and button and restores orientation. The clear flags
-        /// are restored only when videoFinished has a subscriber, just before it is raised.
+        /// Shared exit path: removes the banner and the finished player, hides the button and
+        /// restores orientation. The clear flags are restored only when videoFinished has a
+        /// subscriber, just before it is raised.
         /// </summary>
         void ExitPopupBanner(){
-            popUpBanner.SetActive(false);
+            bannerShown = false;
+            Destroy(popUpBanner);
+            Destroy(videoPlayer);
             if(closeButton){
                 closeButton.SetActive(false);
             }

@@ -59,8 +59,7 @@ namespace BrivaRex
                 }
                 else
                 {
-                    // The write happens before the callback runs. Any folders in path must already
-                    // exist, or File.WriteAllBytes throws.
+                    // The write happens before the callback runs; missing folders in path are created.
                     SaveDataInPersistantStorage(path, www.bytes);
                     action(www);
                     yield break;
@@ -69,7 +68,7 @@ namespace BrivaRex
             
             filePath = Path.Combine(Application.streamingAssetsPath, path);
             
-            www = new WWW("file:///" + filePath);
+            www = new WWW(filePath);
             PluginManager.Log("Downloading from " + www.url);
             yield return www;
             if (www.error != null)
@@ -104,12 +103,14 @@ namespace BrivaRex
         /// </summary>
         public static void SaveDataInPersistantStorage(string pathInStorage, byte[] data)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(Application.persistentDataPath + "/" + pathInStorage));
             File.WriteAllBytes(Application.persistentDataPath + "/" + pathInStorage, data);
             PluginManager.Log("Saved " + pathInStorage);
         }
         
         public static void SaveTextInPersistantStorage(string pathInStorage, string content)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(Application.persistentDataPath + "/" + pathInStorage));
             File.WriteAllText(Application.persistentDataPath + "/" + pathInStorage, content);
             PluginManager.Log("Saved " + pathInStorage);
         }

@@ -36,6 +36,9 @@ namespace BrivaRex.RemoteServices
 
         private DirectoryInfo rootDir;
 
+        //the server's index, saved once every package is updated
+        private byte[] serverIndex;
+
         internal PackageManager()
         {
             serverURL = "http://services.example//RemoteServices";
@@ -84,6 +87,7 @@ namespace BrivaRex.RemoteServices
                     CleanUp();
 
                     status = UPDATING;
+                    bool updated = true;
                     foreach (string key in externalPackages.Keys)
                     {
                         if (internalPackages.ContainsKey(key))
@@ -96,6 +100,7 @@ namespace BrivaRex.RemoteServices
                             {
                                 Debug.Log("Updating " + key + " from " + iPackage.version + " to " + ePackage.version);
                                 yield return iPackage.Update();
+                                updated &= iPackage.Status == Package.UPDATED;
                             }
 
                         }
@@ -104,7 +109,13 @@ namespace BrivaRex.RemoteServices
                             Debug.Log("Adding new Package : " + key);
                             internalPackages.Add(key, externalPackages[key]);
                             yield return internalPackages[key].Update();
+                            updated &= internalPackages[key].Status == Package.UPDATED;
                         }
+                    }
+
+                    if (updated)
+                    {
+                        File.WriteAllBytes(internalPath + "/index.php", serverIndex);
                     }
                 }
                 status = BUILDING;
@@ -147,7 +158,7 @@ namespace BrivaRex.RemoteServices
             if (isExternal)
             {
                 externalPackages = new Dictionary<string, RemotePackage>();
-                File.WriteAllBytes(internalPath + "/index.php", www.bytes);
+                serverIndex = www.bytes;
             }
 
             JSONNode node = JSON.Parse(www.text);

@@ -24,6 +24,18 @@ namespace BrivaRex.RemoteServices
                 yield break;
             }
 
+            WWW www = new WWW(serverPath);
+
+            Debug.Log("Fetching from... " + www.url);
+
+            yield return www;
+
+            if (www.error != null)
+            {
+                Debug.Log(www.error);
+                yield break;
+            }
+
             DirectoryInfo dir = new DirectoryInfo(internalPath);
 
             if (dir.Exists)
@@ -32,12 +44,6 @@ namespace BrivaRex.RemoteServices
             }
 
             dir.Create();
-
-            WWW www = new WWW(serverPath);
-
-            Debug.Log("Fetching from... " + www.url);
-
-            yield return www;
 
             File.WriteAllBytes(internalPath + "/index.php", www.bytes);
 
@@ -48,6 +54,11 @@ namespace BrivaRex.RemoteServices
             {
                 PackageFile file = new PackageFile(this, filesNode[i]);
                 yield return UpdateFile(file);
+
+                if (file.www != null && file.www.error != null)
+                {
+                    yield break;
+                }
             }
 
             status = UPDATED;
@@ -67,6 +78,13 @@ namespace BrivaRex.RemoteServices
             file.www = new WWW(serverPath);
             Debug.Log("Downloading... " + file.www.url);
             yield return file.www;
+
+            if (file.www.error != null)
+            {
+                Debug.Log(file.www.error);
+                yield break;
+            }
+
             File.WriteAllBytes(localPath, file.www.bytes);
         }
 
