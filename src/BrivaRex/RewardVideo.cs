@@ -139,9 +139,7 @@ namespace BrivaRex{
     
             // Each call replaces the earlier VideoPlayer on the camera with a new one;
             // CameraNearPlane draws the video in front of everything the camera renders.
-            if(videoPlayer){
-                Destroy(videoPlayer);
-            }
+            Destroy(videoPlayer);
             videoPlayer = cam.gameObject.AddComponent<VideoPlayer>();
             videoPlayer.playOnAwake = false;
             videoPlayer.renderMode = VideoRenderMode.CameraNearPlane;
