@@ -48,7 +48,7 @@ public abstract class Package
         }
 
         metaData = JSON.Parse(www.text);
-        version = (double)metaData["version"];
+        version = metaData["version"];
         JSONArray filesNode = metaData["files"].AsArray;
         files = new PackageFile[filesNode.Count];
 

@@ -74,15 +74,14 @@ namespace BrivaRex
 		{
 			if (Directory.Exists(localStoragePath))
 			{
-				var info = Directory.GetFiles(localStoragePath);
-				foreach (var file in info)
+				var files = Directory.GetFiles(localStoragePath);
+				foreach (var file in files)
 				{
-					string _file = null;
 					// Only the file name is compared, with an exact, case-sensitive Equals, so the
 					// cached file name must equal the bundle name.
-					_file = Path.GetFileName(file);
-					Debug.Log("file " + _file);
-					if (_file.Equals(bundleName))
+					string fileName = Path.GetFileName(file);
+					Debug.Log("file " + fileName);
+					if (fileName.Equals(bundleName))
 					{
 						return true;
 					}
@@ -92,7 +91,7 @@ namespace BrivaRex
 			}
 			else
 			{
-				var info = Directory.CreateDirectory(localStoragePath);
+				Directory.CreateDirectory(localStoragePath);
 				return false;
 			}
 		}

@@ -203,7 +203,7 @@ namespace BrivaRex{
             ShowPopupBanner();
         }
     
-        void FirstFrameReady(VideoPlayer vP, long dxframe){
+        void FirstFrameReady(VideoPlayer vP, long frameIdx){
             Destroy(loading);
             videoPlayer.sendFrameReadyEvents = false;
         }

@@ -204,7 +204,7 @@ namespace BrariNix.Gameplay
             }
         }
 
-        System.Collections.IEnumerator FadeOut(SpriteRenderer spriteRenderer, float duration)
+        IEnumerator FadeOut(SpriteRenderer spriteRenderer, float duration)
         {
             float progress = 0;
             Color currColor = spriteRenderer.color;

@@ -16,7 +16,7 @@ namespace BrariNix.Gameplay
 
         protected virtual void Start()
         {
-            gameObject.layer = 11;
+            gameObject.layer = Constants.LAYER_11_SLOTS;
             foreach (SiblingSlot s in childSlots)
             {
                 s.init(this);

@@ -10,7 +10,7 @@ namespace BrariNix.Gameplay
         protected override void Start()
         {
             base.Start();
-            gameObject.layer = 12;
+            gameObject.layer = Constants.LAYER_12;
         }
 
         public void init(MotherSlot motherSlot)
